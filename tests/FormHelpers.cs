@@ -1,0 +1,57 @@
+using System;
+using System.Linq;
+using System.Reflection;
+using System.Windows.Forms;
+using Xunit;
+
+// Windows Forms keeps its windows per thread, so the tests run one at a time.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace WindowsFormsApp1.Tests
+{
+    /// <summary>
+    /// Finds controls and acts on them as a user would, for the tests.
+    /// </summary>
+    static class FormHelpers
+    {
+        public static T Find<T>(Control parent, Func<T, bool> match) where T : Control
+        {
+            foreach (Control control in parent.Controls)
+            {
+                if (control is T found && match(found)) return found;
+                T inner = Find(control, match);
+                if (inner != null) return inner;
+            }
+            return null;
+        }
+
+        public static Button ButtonOf(Control form, string text) => Find<Button>(form, b => b.Text == text);
+
+        public static void Click(Form form, string name) => (form.Controls[name] as Button).PerformClick();
+
+        /// <summary>
+        /// Raises DoubleClick the way a double-click on the control does.
+        /// </summary>
+        public static void DoubleClick(Control control) =>
+            typeof(Control).GetMethod("OnDoubleClick", BindingFlags.NonPublic | BindingFlags.Instance)
+                .Invoke(control, new object[] { EventArgs.Empty });
+
+        /// <summary>
+        /// Presses the main window's settings button; once the modal dialog is shown, act runs on
+        /// it and must close it.
+        /// </summary>
+        public static void InSettings(MainForm main, Action<SettingsForm, DataGridView> act)
+        {
+            EventHandler onIdle = null;
+            onIdle = (sender, e) =>
+            {
+                SettingsForm dialog = Application.OpenForms.OfType<SettingsForm>().FirstOrDefault(f => f.Visible);
+                if (dialog == null) return;
+                Application.Idle -= onIdle;
+                act(dialog, Find<DataGridView>(dialog, g => true));
+            };
+            Application.Idle += onIdle;
+            Click(main, "btnSettings");
+        }
+    }
+}

@@ -1,0 +1,90 @@
+using System.Linq;
+using System.Windows.Forms;
+using Xunit;
+using static WindowsFormsApp1.Tests.FormHelpers;
+
+namespace WindowsFormsApp1.Tests
+{
+    public class MainFormTests
+    {
+        private static MainForm Open()
+        {
+            var main = new MainForm();
+            main.Show();
+            return main;
+        }
+
+        private static ListBox List(MainForm main) => main.Controls["listParticipants"] as ListBox;
+
+        [Fact]
+        public void Start_ListsTheFiveDefaultParticipants()
+        {
+            using (var main = Open())
+            {
+                Assert.Equal(new[] { "张三 (20%)", "李四 (15%)", "王五 (25%)", "赵六 (10%)", "钱七 (30%)" },
+                    List(main).Items.Cast<string>());
+                Assert.Equal("参与者: 5 人 | 总概率: 100%", main.Controls["lblStats"].Text);
+            }
+        }
+
+        [Fact]
+        public void Draw_StartThenStop_ShowsAWinnerFromTheList()
+        {
+            using (var main = Open())
+            {
+                Click(main, "btnStart");
+                Assert.False(main.Controls["btnStart"].Enabled);
+                Assert.True(main.Controls["btnStop"].Enabled);
+                Assert.Equal("抽奖进行中...", main.Controls["lblStatus"].Text);
+
+                Click(main, "btnStop");
+                string[] names = { "张三", "李四", "王五", "赵六", "钱七" };
+                Assert.Contains(main.Controls["lblResult"].Text, names.Select(n => "🎉 恭喜！\n" + n + " 🎉"));
+                Assert.Equal("抽奖完成！", main.Controls["lblStatus"].Text);
+                Assert.True(main.Controls["btnStart"].Enabled);
+                Assert.False(main.Controls["btnStop"].Enabled);
+            }
+        }
+
+        [Fact]
+        public void Draw_ParticipantWithZeroProbabilityNeverWins()
+        {
+            using (var main = Open())
+            {
+                InSettings(main, (dialog, grid) =>
+                {
+                    for (int row = 0; row < 4; row++)
+                        grid.Rows[row].Cells[1].Value = "0";
+                    ButtonOf(dialog, "保存").PerformClick();
+                });
+
+                for (int draw = 0; draw < 50; draw++)
+                {
+                    Click(main, "btnStart");
+                    Click(main, "btnStop");
+                    Assert.Equal("🎉 恭喜！\n钱七 🎉", main.Controls["lblResult"].Text);
+                }
+            }
+        }
+
+        [Fact]
+        public void DoubleClick_RemovesTheEntry_ButNotDuringADraw()
+        {
+            using (var main = Open())
+            {
+                ListBox list = List(main);
+                list.SelectedIndex = 1;
+                DoubleClick(list);
+                Assert.DoesNotContain("李四 (15%)", list.Items.Cast<string>());
+                Assert.Equal("参与者: 4 人 | 总概率: 85%", main.Controls["lblStats"].Text);
+
+                Click(main, "btnStart");
+                list.SelectedIndex = 0;
+                DoubleClick(list);
+                Assert.Equal(4, list.Items.Count);
+                // The timer outlives the form, so the draw is stopped before the test ends.
+                Click(main, "btnStop");
+            }
+        }
+    }
+}
