@@ -20,8 +20,8 @@ namespace WindowsFormsApp1
 
         public SettingsForm(List<Participant> existingParticipants)
         {
-            // 创建副本以避免直接修改原始列表
-            participants = new List<Participant>(existingParticipants);
+            // 创建列表和参与者的副本以避免直接修改原始列表
+            participants = existingParticipants.Select(p => new Participant(p.Name, p.Probability)).ToList();
             
             // The controls must exist before LoadParticipants fills the grid and the total label.
             InitializeComponent();

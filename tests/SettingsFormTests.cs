@@ -83,5 +83,27 @@ namespace WindowsFormsApp1.Tests
                 Assert.Equal("参与者: 6 人 | 总概率: 110%", main.Controls["lblStats"].Text);
             }
         }
+
+        [Fact]
+        public void Cancel_LeavesTheMainWindowsParticipantsAsTheyWere()
+        {
+            using (var main = new MainForm())
+            {
+                main.Show();
+                InSettings(main, (dialog, grid) =>
+                {
+                    grid.Rows[0].Cells[0].Value = "50";
+                    grid.Rows[1].Cells[1].Value = "50";
+                    ButtonOf(dialog, "取消").PerformClick();
+                });
+
+                // A removal redraws the main list from its participants.
+                ListBox list = main.Controls["listParticipants"] as ListBox;
+                list.SelectedIndex = 4;
+                DoubleClick(list);
+                Assert.Equal(new[] { "张三 (20%)", "李四 (15%)", "王五 (25%)", "赵六 (10%)" }, list.Items.Cast<string>());
+                Assert.Equal("参与者: 4 人 | 总概率: 70%", main.Controls["lblStats"].Text);
+            }
+        }
     }
 }
