@@ -14,6 +14,15 @@ namespace WindowsFormsApp1.Tests
     /// </summary>
     static class FormHelpers
     {
+        public static MainForm OpenMain()
+        {
+            var main = new MainForm();
+            main.Show();
+            return main;
+        }
+
+        public static ListBox List(MainForm main) => main.Controls["listParticipants"] as ListBox;
+
         public static T Find<T>(Control parent, Func<T, bool> match) where T : Control
         {
             foreach (Control control in parent.Controls)

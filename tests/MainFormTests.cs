@@ -7,19 +7,10 @@ namespace WindowsFormsApp1.Tests
 {
     public class MainFormTests
     {
-        private static MainForm Open()
-        {
-            var main = new MainForm();
-            main.Show();
-            return main;
-        }
-
-        private static ListBox List(MainForm main) => main.Controls["listParticipants"] as ListBox;
-
         [Fact]
         public void Start_ListsTheFiveDefaultParticipants()
         {
-            using (var main = Open())
+            using (var main = OpenMain())
             {
                 Assert.Equal(new[] { "张三 (20%)", "李四 (15%)", "王五 (25%)", "赵六 (10%)", "钱七 (30%)" },
                     List(main).Items.Cast<string>());
@@ -30,7 +21,7 @@ namespace WindowsFormsApp1.Tests
         [Fact]
         public void Draw_StartThenStop_ShowsAWinnerFromTheList()
         {
-            using (var main = Open())
+            using (var main = OpenMain())
             {
                 Click(main, "btnStart");
                 Assert.False(main.Controls["btnStart"].Enabled);
@@ -49,7 +40,7 @@ namespace WindowsFormsApp1.Tests
         [Fact]
         public void Draw_ParticipantWithZeroProbabilityNeverWins()
         {
-            using (var main = Open())
+            using (var main = OpenMain())
             {
                 InSettings(main, (dialog, grid) =>
                 {
@@ -70,7 +61,7 @@ namespace WindowsFormsApp1.Tests
         [Fact]
         public void DoubleClick_RemovesTheEntry_ButNotDuringADraw()
         {
-            using (var main = Open())
+            using (var main = OpenMain())
             {
                 ListBox list = List(main);
                 list.SelectedIndex = 1;

@@ -70,16 +70,15 @@ namespace WindowsFormsApp1.Tests
         [Fact]
         public void Save_HandsTheEditedListToTheMainWindow()
         {
-            using (var main = new MainForm())
+            using (var main = OpenMain())
             {
-                main.Show();
                 InSettings(main, (dialog, grid) =>
                 {
                     ButtonOf(dialog, "添加").PerformClick();
                     grid.Rows[5].Cells[0].Value = "孙八";
                     ButtonOf(dialog, "保存").PerformClick();
                 });
-                Assert.Equal("孙八 (10%)", (main.Controls["listParticipants"] as ListBox).Items[5]);
+                Assert.Equal("孙八 (10%)", List(main).Items[5]);
                 Assert.Equal("参与者: 6 人 | 总概率: 110%", main.Controls["lblStats"].Text);
             }
         }
@@ -87,9 +86,8 @@ namespace WindowsFormsApp1.Tests
         [Fact]
         public void Cancel_LeavesTheMainWindowsParticipantsAsTheyWere()
         {
-            using (var main = new MainForm())
+            using (var main = OpenMain())
             {
-                main.Show();
                 InSettings(main, (dialog, grid) =>
                 {
                     grid.Rows[0].Cells[0].Value = "50";
@@ -98,7 +96,7 @@ namespace WindowsFormsApp1.Tests
                 });
 
                 // A removal redraws the main list from its participants.
-                ListBox list = main.Controls["listParticipants"] as ListBox;
+                ListBox list = List(main);
                 list.SelectedIndex = 4;
                 DoubleClick(list);
                 Assert.Equal(new[] { "张三 (20%)", "李四 (15%)", "王五 (25%)", "赵六 (10%)" }, list.Items.Cast<string>());
