@@ -34,6 +34,8 @@ namespace WindowsFormsApp1.Tests
             return null;
         }
 
+        public static DataGridView Grid(SettingsForm dialog) => Find<DataGridView>(dialog, g => true);
+
         public static Button ButtonOf(Control form, string text) => Find<Button>(form, b => b.Text == text);
 
         public static void Click(Form form, string name) => (form.Controls[name] as Button).PerformClick();
@@ -57,7 +59,7 @@ namespace WindowsFormsApp1.Tests
                 SettingsForm dialog = Application.OpenForms.OfType<SettingsForm>().FirstOrDefault(f => f.Visible);
                 if (dialog == null) return;
                 Application.Idle -= onIdle;
-                act(dialog, Find<DataGridView>(dialog, g => true));
+                act(dialog, Grid(dialog));
             };
             Application.Idle += onIdle;
             Click(main, "btnSettings");

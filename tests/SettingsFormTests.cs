@@ -16,8 +16,6 @@ namespace WindowsFormsApp1.Tests
             return dialog;
         }
 
-        private static DataGridView Grid(SettingsForm dialog) => Find<DataGridView>(dialog, g => true);
-
         private static string Total(SettingsForm dialog) => Find<Label>(dialog, l => l.Text.StartsWith("总概率")).Text;
 
         private static IEnumerable<int> Probabilities(SettingsForm dialog) => dialog.GetParticipants().Select(p => p.Probability);
