@@ -233,6 +233,14 @@ namespace WindowsFormsApp1
                 return;
             }
 
+            // With every probability at zero or below the pool stays empty and no winner can be
+            // drawn, so no draw starts.
+            if (!participants.Any(p => p.Probability > 0))
+            {
+                MessageBox.Show("请先设置参与者的中奖概率！", "提示", MessageBoxButtons.OK, MessageBoxIcon.Warning);
+                return;
+            }
+
             Button btnStart = this.Controls["btnStart"] as Button;
             Button btnStop = this.Controls["btnStop"] as Button;
             Label lblStatus = this.Controls["lblStatus"] as Label;
@@ -318,6 +326,10 @@ namespace WindowsFormsApp1
 
         private void BtnSettings_Click(object sender, EventArgs e)
         {
+            // Settings are blocked during a draw, like removal, because the pool was built from
+            // this list at start.
+            if (isLotteryRunning) return;
+
             SettingsForm settingsForm = new SettingsForm(participants);
             if (settingsForm.ShowDialog() == DialogResult.OK)
             {

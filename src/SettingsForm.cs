@@ -96,6 +96,7 @@ namespace WindowsFormsApp1
                 Location = new System.Drawing.Point(20, 140),
                 Size = new System.Drawing.Size(550, 250),
                 AllowUserToAddRows = false,
+                SelectionMode = DataGridViewSelectionMode.FullRowSelect,
                 ColumnHeadersHeight = 30
             };
 

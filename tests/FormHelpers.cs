@@ -48,21 +48,32 @@ namespace WindowsFormsApp1.Tests
                 .Invoke(control, new object[] { EventArgs.Empty });
 
         /// <summary>
-        /// Presses the main window's settings button; once the modal dialog is shown, act runs on
-        /// it and must close it.
+        /// Once a visible form that matches is shown, act runs on it; a modal form must be closed
+        /// there. The handler is returned, so that a test can drop it when no form is shown.
         /// </summary>
-        public static void InSettings(MainForm main, Action<SettingsForm, DataGridView> act)
+        public static EventHandler WhenShown(Func<Form, bool> match, Action<Form> act)
         {
             EventHandler onIdle = null;
             onIdle = (sender, e) =>
             {
-                SettingsForm dialog = Application.OpenForms.OfType<SettingsForm>().FirstOrDefault(f => f.Visible);
-                if (dialog == null) return;
+                Form form = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.Visible && match(f));
+                if (form == null) return;
                 Application.Idle -= onIdle;
-                act(dialog, Grid(dialog));
+                act(form);
             };
             Application.Idle += onIdle;
+            return onIdle;
+        }
+
+        /// <summary>
+        /// Presses the main window's settings button; once the modal dialog is shown, act runs on
+        /// it and must close it. Returns the handler, which stays pending if no dialog opens.
+        /// </summary>
+        public static EventHandler InSettings(MainForm main, Action<SettingsForm, DataGridView> act)
+        {
+            EventHandler pending = WhenShown(f => f is SettingsForm, f => act((SettingsForm)f, Grid((SettingsForm)f)));
             Click(main, "btnSettings");
+            return pending;
         }
     }
 }

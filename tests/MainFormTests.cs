@@ -1,3 +1,4 @@
+using System;
 using System.Linq;
 using System.Windows.Forms;
 using Xunit;
@@ -38,7 +39,7 @@ namespace WindowsFormsApp1.Tests
         }
 
         [Fact]
-        public void Draw_ParticipantWithZeroProbabilityNeverWins()
+        public void Draw_ParticipantWithZeroProbabilityNeverWins_AndAllZeroStartsNoDraw()
         {
             using (var main = OpenMain())
             {
@@ -55,6 +56,43 @@ namespace WindowsFormsApp1.Tests
                     Click(main, "btnStop");
                     Assert.Equal("🎉 恭喜！\n钱七 🎉", main.Controls["lblResult"].Text);
                 }
+
+                // With every probability at zero, Start warns and starts no draw.
+                InSettings(main, (dialog, grid) =>
+                {
+                    grid.Rows[4].Cells[1].Value = "0";
+                    ButtonOf(dialog, "保存").PerformClick();
+                });
+                bool warned = false;
+                EventHandler pending = WhenShown(f => f.Text == "提示", f => { warned = true; f.Close(); });
+                Click(main, "btnStart");
+                Application.Idle -= pending;
+                Assert.True(warned);
+                Assert.True(main.Controls["btnStart"].Enabled);
+                Assert.False(main.Controls["btnStop"].Enabled);
+            }
+        }
+
+        [Fact]
+        public void Settings_DuringADraw_CannotChangeTheListTheWinnerComesFrom()
+        {
+            using (var main = OpenMain())
+            {
+                Click(main, "btnStart");
+                EventHandler pending = InSettings(main, (dialog, grid) =>
+                {
+                    for (int row = 0; row < 5; row++)
+                    {
+                        grid.Rows[0].Selected = true;
+                        ButtonOf(dialog, "删除").PerformClick();
+                    }
+                    ButtonOf(dialog, "保存").PerformClick();
+                });
+                Application.Idle -= pending;
+
+                Click(main, "btnStop");
+                string winner = main.Controls["lblResult"].Text.Split('\n')[1].Replace(" 🎉", "");
+                Assert.Contains(List(main).Items.Cast<string>(), item => item.StartsWith(winner + " ("));
             }
         }
 
