@@ -173,7 +173,6 @@ namespace WindowsFormsApp1
             Button btnStop = this.Controls["btnStop"] as Button;
             Button btnSettings = this.Controls["btnSettings"] as Button;
             ListBox listParticipants = this.Controls["listParticipants"] as ListBox;
-            Label lblResult = this.Controls["lblResult"] as Label;
 
             btnStart.Click += BtnStart_Click;
             btnStop.Click += BtnStop_Click;
@@ -280,7 +279,6 @@ namespace WindowsFormsApp1
             Button btnStop = this.Controls["btnStop"] as Button;
             Label lblStatus = this.Controls["lblStatus"] as Label;
             Label lblResult = this.Controls["lblResult"] as Label;
-            ListBox listParticipants = this.Controls["listParticipants"] as ListBox;
 
             // The timer is stopped before the final pick so that no later tick overwrites the
             // winner.
